@@ -1,0 +1,118 @@
+// HTTP tests against the host that ../start.sh starts on 127.0.0.1:8080; rows are checked in PostgreSQL.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Net;
+using System.Net.Http;
+using System.Text;
+using Npgsql;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+public class LoginTests
+{
+	const string Base = "http://127.0.0.1:8080/";
+	const string Connection = "Host=127.0.0.1;Database=security;Username=security;Password=security";
+	const string PapCookie = "__SZPAPADLogin-Passport__";
+	const string ErrorUrl = "http://partners.portal.example/aspx/e2Error.aspx";
+	static readonly HttpClient http = new HttpClient(new HttpClientHandler { AllowAutoRedirect = false, UseCookies = false });
+
+	public LoginTests()
+	{
+		Sql("delete from _en_session where uid = 'U1'");
+	}
+
+	static HttpResponseMessage Send(string path, string cookies, params string[] form)
+	{
+		HttpRequestMessage m = new HttpRequestMessage(form.Length > 0 ? HttpMethod.Post : HttpMethod.Get, Base + path);
+		if (cookies != null)
+			m.Headers.Add("Cookie", cookies);
+		if (form.Length > 0)
+			m.Content = new FormUrlEncodedContent(Enumerable.Range(0, form.Length / 2)
+				.Select(i => new KeyValuePair<string, string>(form[2 * i], form[2 * i + 1])));
+		return http.SendAsync(m).Result;
+	}
+
+	static string Cookie(HttpResponseMessage r, string name)
+	{
+		IEnumerable<string> all;
+		if (!r.Headers.TryGetValues("Set-Cookie", out all))
+			return null;
+		string c = all.FirstOrDefault(s => s.StartsWith(name + "="));
+		return c == null ? null : c.Split(';')[0].Substring(name.Length + 1);
+	}
+
+	static string Location(HttpResponseMessage r)
+	{
+		Assert.Equal(HttpStatusCode.Found, r.StatusCode);
+		return r.Headers.Location.OriginalString;
+	}
+
+	static object Sql(string sql)
+	{
+		using (NpgsqlConnection con = new NpgsqlConnection(Connection))
+		{
+			con.Open();
+			return new NpgsqlCommand(sql, con).ExecuteScalar();
+		}
+	}
+
+	static long Sessions()
+	{
+		return (long)Sql("select count(*) from _en_session where uid = 'U1'");
+	}
+
+	static string PapValue(string userAndAccount)
+	{
+		return PapCookie + "=" + Convert.ToBase64String(Encoding.UTF8.GetBytes(userAndAccount));
+	}
+
+	[Fact]
+	public void FormLoginOpensASession()
+	{
+		long records = (long)Sql("select count(*) from _en_syslog where uid = 'U1'");
+		HttpResponseMessage r = Send("login.aspx", null, "username", "demo", "password", "demo123");
+		Assert.Equal("/main.aspx", Location(r));
+		Assert.Equal(1, Sessions());
+		Assert.NotNull(Cookie(r, PapCookie));
+		Assert.Equal(records + 1, (long)Sql("select count(*) from _en_syslog where uid = 'U1'"));
+	}
+
+	[Fact]
+	public void PapCookieLogsInWithoutTheForm()
+	{
+		Assert.Equal("/main.aspx", Location(Send("login.aspx", PapValue("U1|demo"))));
+		Assert.Equal(1, Sessions());
+		Assert.Equal(ErrorUrl, Location(Send("login.aspx", PapValue("X|guest"))));
+	}
+
+	[Fact]
+	public void LogoutEndsTheSession()
+	{
+		HttpResponseMessage r = Send("login.aspx", PapValue("U1|demo"));
+		object record = Sql("select max(id) from _en_syslog where uid = 'U1'");
+		Send("logout.aspx", "ASP.NET_SessionId=" + Cookie(r, "ASP.NET_SessionId"));
+		Assert.Equal(0, Sessions());
+		Assert.NotNull(Sql("select logouttime from _en_syslog where id = " + record));
+	}
+
+	[Theory]
+	[InlineData("demo", "", "A")]
+	[InlineData("demo", "wrong", "A")]
+	[InlineData("nobody", "demo123", "A")]
+	[InlineData("demo", "demo123", "S")]
+	public void FailedLoginGoesBackWithAMessage(string user, string password, string status)
+	{
+		Sql("update _en_user set status = '" + status + "' where uid = 'U1'");
+		try
+		{
+			Assert.StartsWith("/login.aspx?msg=", Location(Send("login.aspx", null, "username", user, "password", password)));
+			Assert.Equal(0, Sessions());
+		}
+		finally
+		{
+			Sql("update _en_user set status = 'A' where uid = 'U1'");
+		}
+	}
+}

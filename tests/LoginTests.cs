@@ -1,6 +1,7 @@
 // HTTP tests against the host that ../start.sh starts on 127.0.0.1:8080; rows are checked in PostgreSQL.
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Http;
@@ -63,16 +64,30 @@ public class LoginTests
 		return (long)Sql("select count(*) from _en_session where uid = 'U1'");
 	}
 
+	static string DynamicPassword(string user, string password)		//presses the button, reads the password from the stand-in's outbox
+	{
+		HttpResponseMessage r = Send("login.aspx", null, "username", user, "password", password, "dtpwd", "", "getpwd", "x");
+		string[] sms = File.ReadAllLines(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../stubs/outbox.txt")).Last().Split('\t');
+		Assert.Equal(sms[2], Cookie(r, sms[0]));
+		return sms[0] + "=" + sms[2];
+	}
+
+	static HttpResponseMessage Login(string user, string password, string dynamicCookie, string dtpwd)
+	{
+		return Send("login.aspx", dynamicCookie, "username", user, "password", password, "dtpwd", dtpwd);
+	}
+
 	static string PapValue(string userAndAccount)
 	{
 		return PapCookie + "=" + Convert.ToBase64String(Encoding.UTF8.GetBytes(userAndAccount));
 	}
 
 	[Fact]
-	public void FormLoginOpensASession()
+	public void FormLoginWithDynamicPasswordOpensASession()
 	{
 		long records = (long)Sql("select count(*) from _en_syslog where uid = 'U1'");
-		HttpResponseMessage r = Send("login.aspx", null, "username", "demo", "password", "demo123");
+		string dynamicCookie = DynamicPassword("demo", "demo123");
+		HttpResponseMessage r = Login("demo", "demo123", dynamicCookie, dynamicCookie.Split('=')[1]);
 		Assert.Equal("/main.aspx", Location(r));
 		Assert.Equal(1, Sessions());
 		Assert.NotNull(Cookie(r, PapCookie));
@@ -98,16 +113,26 @@ public class LoginTests
 	}
 
 	[Theory]
-	[InlineData("demo", "", "A")]
-	[InlineData("demo", "wrong", "A")]
-	[InlineData("nobody", "demo123", "A")]
+	[InlineData(false, "请先获取动态密码")]
+	[InlineData(true, "密码不正确")]
+	public void LoginWithoutTheRightDynamicPasswordIsRefused(bool withCookie, string alert)
+	{
+		string dynamicCookie = DynamicPassword("demo", "demo123");
+		HttpResponseMessage r = Login("demo", "demo123", withCookie ? dynamicCookie : null, "wrong");
+		Assert.Contains(alert, r.Content.ReadAsStringAsync().Result);
+		Assert.Equal(0, Sessions());
+	}
+
+	[Theory]
+	[InlineData("guest", "guest123", "A")]
 	[InlineData("demo", "demo123", "S")]
-	public void FailedLoginGoesBackWithAMessage(string user, string password, string status)
+	public void UnknownOrSuspendedUserGoesBackWithAMessage(string user, string password, string status)
 	{
 		Sql("update _en_user set status = '" + status + "' where uid = 'U1'");
 		try
 		{
-			Assert.StartsWith("/login.aspx?msg=", Location(Send("login.aspx", null, "username", user, "password", password)));
+			string dynamicCookie = DynamicPassword(user, password);
+			Assert.StartsWith("/login.aspx?msg=", Location(Login(user, password, dynamicCookie, dynamicCookie.Split('=')[1])));
 			Assert.Equal(0, Sessions());
 		}
 		finally

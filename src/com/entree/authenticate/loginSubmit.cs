@@ -87,6 +87,9 @@ namespace com.entree.authenticate
 
 					username = request.Form.Get("username").Trim();		//用户登陆名
 					password = request.Form.Get("password").Trim();	//登陆密码
+
+					if (!checkAPassword(verSetting))		//动态密码
+						return;
 				}
 
 				DB db = new DB(ocm);
@@ -329,6 +332,17 @@ namespace com.entree.authenticate
 			{
 				return false;
 			}
+		}
+
+		public void sendAPassword()		//发送动态密码
+		{
+			common ocm = new common(page);
+			string sm = strGetMobile();
+			string sPwd = buildRandomLetter();
+			string sendSMSID = "";
+
+			if (new Notify().SendSMS_Mobile(sm, ocm.Application("__SystemID__"), sPwd, ref sendSMSID))
+				response.Cookies.Add(new HttpCookie(sm, sPwd));
 		}
 
 		string strGetMobile()		//取得手机号码

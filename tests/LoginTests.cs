@@ -5,6 +5,7 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Http;
+using System.Runtime.InteropServices;
 using System.Text;
 using Npgsql;
 using Xunit;
@@ -139,5 +140,69 @@ public class LoginTests
 		{
 			Sql("update _en_user set status = 'A' where uid = 'U1'");
 		}
+	}
+
+	[DllImport("FSBLF")]
+	static extern void blf_file(string fname, string smode, string key, int l, uint iv1, uint iv2);
+
+	static string Edata(DateTime ts, string fullname)		//what the portal sends: iv1, iv2, Blowfish-CBC of the XML
+	{
+		string xml = "<SSO><USER TS=\"" + ts.ToString("yyyy-MM-dd HH:mm:ss") + "\"><Row Name=\"loginid\" Value=\"demo\"/>"
+			+ "<Row Name=\"fullname\" Value=\"" + fullname + "\"/><Row Name=\"company\" Value=\"ACME\"/></USER>"
+			+ "<ARGV><Row Name=\"QID\" Value=\"42\"/></ARGV></SSO>";
+		string file = Path.GetTempFileName();
+		File.WriteAllText(file, xml.PadRight((xml.Length + 7) / 8 * 8));
+		blf_file(file, "EI", "<BLOWFISH_KEY>", 14, 0x01234567, 0x89abcdef);
+		string hex = BitConverter.ToString(File.ReadAllBytes(file)).Replace("-", "");
+		File.Delete(file);
+		return "0123456789abcdef" + hex;
+	}
+
+	static HttpResponseMessage SsoLogin(string vdir, string edata)
+	{
+		return Send("ssologin.aspx?VDIR=" + vdir + "&EDATA=" + edata, null);
+	}
+
+	[Fact]
+	public void PortalSignOnUpdatesTheUserAndOpensASession()
+	{
+		string name = "Portal " + Guid.NewGuid().ToString("N").Substring(0, 8);
+		Assert.Equal("/main.aspx", Location(SsoLogin("URLA", Edata(DateTime.Now, name))));
+		Assert.Equal(name, Sql("select fullname from _en_user where uid = 'U1'"));
+		Assert.Equal("ACME", Sql("select usr_company from ecrm_user where uid = 'U1'"));
+		Assert.Equal(1, Sessions());
+	}
+
+	[Fact]
+	public void PortalSignOnToAReportGoesToGetrpt()
+	{
+		Assert.Equal("/getrpt.aspx?QID=42", Location(SsoLogin("URLG", Edata(DateTime.Now, "Demo User"))));
+	}
+
+	[Theory]
+	[InlineData(-20, "URLA")]		//TS older than 15 minutes
+	[InlineData(0, "URLS")]			//the group may write, not read, the status report
+	public void PortalSignOnIsRefused(int minutes, string vdir)
+	{
+		Sql("insert into _en_application values ('APP2', 'G1', 'entree_ecrm_status_report', 'A'); insert into _en_acl values ('APP2', 'G1', 'wr')");
+		try
+		{
+			SsoLogin(vdir, Edata(DateTime.Now.AddMinutes(minutes), "Demo User"));
+			Assert.Equal(0, Sessions());
+		}
+		finally
+		{
+			Sql("delete from _en_acl where objid = 'APP2'; delete from _en_application where objid = 'APP2'");
+		}
+	}
+
+	[Theory]
+	[InlineData(false)]
+	[InlineData(true)]
+	public void MalformedEdataLogsInNobody(bool tooShort)
+	{
+		string edata = Edata(DateTime.Now, "Demo User");
+		SsoLogin("URLA", tooShort ? edata.Substring(0, 15) : edata + "00");
+		Assert.Equal(0, Sessions());
 	}
 }

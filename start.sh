@@ -13,7 +13,7 @@ gcc -shared -fPIC -o "$ROOT/stubs/libFSBLF.so" "$ROOT/stubs/fsblf.c" -lcrypto
 pg_lsclusters -h | grep -q online || pg_ctlcluster "$(pg_lsclusters -h | awk 'NR==1{print $1}')" main start
 psql_su() { su postgres -c "psql -v ON_ERROR_STOP=1 -tAq $*"; }
 if [ -z "$(psql_su "-c \"select 1 from pg_database where datname='security'\"")" ]; then
-	psql_su "-c \"create role security login password 'security'\"" || true
+	psql_su "-c \"create role security login password 'security'\"" 2>/dev/null || true
 	psql_su "-c \"create database security owner security\""
 	PGPASSWORD=security psql -h 127.0.0.1 -U security -d security -v ON_ERROR_STOP=1 -q -f "$ROOT/db/schema.sql"
 fi

@@ -101,6 +101,8 @@ public class LoginTests
 		Assert.Equal("/main.aspx", Location(Send("login.aspx", PapValue("U1|demo"))));
 		Assert.Equal(1, Sessions());
 		Assert.Equal(ErrorUrl, Location(Send("login.aspx", PapValue("X|guest"))));
+		Assert.Equal("/main.aspx?x=1", Location(Send("login.aspx?FROMURL=%2Fmain.aspx%3Fx%3D1", PapValue("U1|demo"))));
+		Assert.Equal("/main.aspx", Location(Send("login.aspx?FROMURL=http://elsewhere.example/", PapValue("U1|demo"))));
 	}
 
 	[Fact]

@@ -247,9 +247,12 @@ namespace com.entree.authenticate
 				{
 					
 					string redirectURL = page.Request.QueryString.Get("FROMURL");
+					Uri fromURL;
 
-					if (redirectURL == null || redirectURL.Length <= 0 )
+					if (redirectURL == null || redirectURL.Length <= 0 || !Uri.TryCreate(page.Request.Url, redirectURL, out fromURL) || fromURL.Authority != page.Request.Url.Authority)	//only to this site
 						redirectURL = ocm.Application("entree").ToString();
+					else
+						redirectURL = fromURL.PathAndQuery + fromURL.Fragment;
 
 					try
 					{

@@ -7,6 +7,7 @@ using System.Net;
 using System.Net.Http;
 using System.Runtime.InteropServices;
 using System.Text;
+using System.Threading;
 using Npgsql;
 using Xunit;
 
@@ -103,6 +104,32 @@ public class LoginTests
 		Assert.Equal(ErrorUrl, Location(Send("login.aspx", PapValue("X|guest"))));
 		Assert.Equal("/main.aspx?x=1", Location(Send("login.aspx?FROMURL=%2Fmain.aspx%3Fx%3D1", PapValue("U1|demo"))));
 		Assert.Equal("/main.aspx", Location(Send("login.aspx?FROMURL=http://elsewhere.example/", PapValue("U1|demo"))));
+	}
+
+	static void WriteConfig(string config, string text)		//replaced whole, then waits for the host to restart on it
+	{
+		File.WriteAllText(config + ".new", text);
+		File.Replace(config + ".new", config, null);
+		Thread.Sleep(2000);
+		Send("login.aspx", null);
+	}
+
+	[Fact]
+	public void ConcurrentLoginsAllowedKeepEachSession()
+	{
+		string config = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../web/Web.config");
+		string given = File.ReadAllText(config);
+		WriteConfig(config, given.Replace("\"LoginConcurrent\" value=\"false\"", "\"LoginConcurrent\" value=\"true\""));
+		try
+		{
+			Assert.Equal("/main.aspx", Location(Send("login.aspx", PapValue("U1|demo"))));
+			Assert.Equal("/main.aspx", Location(Send("login.aspx", PapValue("U1|demo"))));
+			Assert.Equal(2, Sessions());
+		}
+		finally
+		{
+			WriteConfig(config, given);
+		}
 	}
 
 	[Fact]

@@ -327,7 +327,7 @@ namespace com.entree.authenticate
 				}
 				else
 				{
-					return true;
+					return false;
 
 				}
 			}

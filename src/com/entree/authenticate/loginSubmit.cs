@@ -401,8 +401,8 @@ namespace com.entree.authenticate
 				do
 				{
 					r.GetBytes(buffer);
-				} while (buffer[0] >= 250);
-				replah=(char)(97 + buffer[0] % 25);   
+				} while (buffer[0] >= 234);
+				replah=(char)(97 + buffer[0] % 26);   
 				kk=kk+replah;
 
 			}

@@ -15,8 +15,7 @@ public class SSO : System.Web.Services.Protocols.SoapHttpClientProtocol {
     
     /// <remarks/>
     public SSO() {
-        string url = (string) System.Configuration.ConfigurationSettings.AppSettings["__SSOWS__"];
-        this.Url = url;
+        this.Url = System.Configuration.ConfigurationSettings.AppSettings["__SSOWS__"];
     }
     /// <remarks/>
     [System.Web.Services.Protocols.SoapDocumentMethodAttribute("http://sso.example/WS/LoginCheck", RequestNamespace="http://sso.example/WS/", ResponseNamespace="http://sso.example/WS/", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]

@@ -35,7 +35,7 @@ namespace com.entree.authenticate
 			/* 清除 _en_session 中的 token */
 			DB db;
 
-			db = new DB((string)ocm.Application("connection"), (string)ocm.Application("Trace"));
+			db = new DB(ocm.Application("connection"), ocm.Application("Trace"));
 
 			db.ExecuteUpdate("delete from \"_en_session\" where \"uid\"='" + ocm.EscapeSQL(ocm.Session("UID")) + "'");
 
@@ -72,9 +72,7 @@ namespace com.entree.authenticate
 			try
 			{
 				
-				string verSetting = ocm.Application("__verifyPassword__").ToString();
-				string phone="";
-				string myPhone="";
+				string verSetting = ocm.Application("__verifyPassword__");
 				string userid ="";
 				string username = "";
 				string password = "";
@@ -125,7 +123,7 @@ namespace com.entree.authenticate
 						{
 							userid = db.rs("UID");
 							
-							ActionResult retValue =	papSSO.LoginCheck(ocm.Application("__SystemID__").ToString() ,ocm.Application("__SysPassword__").ToString() ,username,password);
+							ActionResult retValue =	papSSO.LoginCheck(ocm.Application("__SystemID__") ,ocm.Application("__SysPassword__") ,username,password);
 
 							if (retValue.returnCode == 1)
 							{
@@ -250,7 +248,7 @@ namespace com.entree.authenticate
 					Uri fromURL;
 
 					if (redirectURL == null || redirectURL.Length <= 0 || !Uri.TryCreate(page.Request.Url, redirectURL, out fromURL) || fromURL.Authority != page.Request.Url.Authority)	//only to this site
-						redirectURL = ocm.Application("entree").ToString();
+						redirectURL = ocm.Application("entree");
 					else
 						redirectURL = fromURL.PathAndQuery + fromURL.Fragment;
 

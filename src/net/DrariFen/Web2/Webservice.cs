@@ -25,8 +25,7 @@ using System.Configuration;
         
         /// <remarks/>
         public UserData() {
-            string userDataPath = ConfigurationSettings.AppSettings["__IAPWebServiceURL__"].Trim()+"UserData.asmx";
-            this.Url = userDataPath;
+            this.Url = ConfigurationSettings.AppSettings["__IAPWebServiceURL__"].Trim()+"UserData.asmx";
         }
         
         /// <remarks/>

@@ -234,11 +234,11 @@ public class SSOlogin {
             string uid;
             string SQL;
             xmldom xml;
-            string reqchklogin;
+            string vdir;
             string reqchkvalue;
             string reqappid;
             string defgrpid;
-            string hostlist;
+            string guidList;
             string redirectto;
             string xml_chklogintime;
             System.DateTime chklogintime;
@@ -255,7 +255,7 @@ public class SSOlogin {
                     db = new DB(ocm);
                     //解密后判断时间
                     xml_chklogintime = getXmlAttrib(xml, "/SSO/USER", "TS");
-                    dateTimeFormat.FullDateTimePattern = "" + "yyyy-MM-dd " + "HH:mm:ss";
+                    dateTimeFormat.FullDateTimePattern = "yyyy-MM-dd HH:mm:ss";
                     chklogintime = DateTime.Parse( xml_chklogintime, dateTimeFormat);
                     string loginid =getXmlAttrib(xml, "/SSO/USER/Row[@Name='loginid']", "Value");
                     db.Execute("select \"uid\", defgrpid from \"_en_user\" where loginid='" + ocm.EscapeSQL(loginid) + "'");
@@ -280,16 +280,16 @@ public class SSOlogin {
                                 + ", usr_company = " + getXmlAttribForSql(xml, "/SSO/USER/Row[@Name='company']", "Value");
                             db.ExecuteUpdate(SQL + " where uid = '" + ocm.EscapeSQL(uid) + "'");
 
-                            hostlist = ocm.GetUGIDList(uid);
-                            ocm.setSession("GUIDList", hostlist);
+                            guidList = ocm.GetUGIDList(uid);
+                            ocm.setSession("GUIDList", guidList);
 
                             reqappid    = null;
-                            reqchklogin = ocm.argv("VDIR");
-                            if (reqchklogin.Equals("URLA")){
+                            vdir = ocm.argv("VDIR");
+                            if (vdir.Equals("URLA")){
                                 reqappid = "entree_ecrm_analysis_report";
-                            }else if (reqchklogin.Equals("URLS")){
+                            }else if (vdir.Equals("URLS")){
                                 reqappid = "entree_ecrm_status_report";
-                            }else if (reqchklogin.Equals("URLG")){
+                            }else if (vdir.Equals("URLG")){
                                 reqchkvalue = getXmlAttrib(xml, "/SSO/ARGV/Row[@Name='QID']", "Value");
                                 if(reqchkvalue.Equals("")){
                                     return;
@@ -323,9 +323,9 @@ public class SSOlogin {
                                 try {	
                                     db.Execute("select WelcomeName from v_en_user_detail where \"uid\" = '" + ocm.EscapeSQL(ocm.Session("UID")) + "'" );
                                     if( db.next() ){
-                                        string wn = db.rs("WelcomeName");
-                                        if( ! wn.Equals("") )
-                                            ocm.setSession("WelcomeName",wn);
+                                        string welcomeName = db.rs("WelcomeName");
+                                        if( ! welcomeName.Equals("") )
+                                            ocm.setSession("WelcomeName",welcomeName);
                                     }
                                 }catch(Exception){ }
                                 db.close();

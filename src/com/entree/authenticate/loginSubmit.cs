@@ -63,7 +63,7 @@ namespace com.entree.authenticate
 
 		public void dispatch()
 		{
-			string vs = "";
+			string message = "";
 			common ocm;
 			ocm = new common(page);
 
@@ -111,9 +111,9 @@ namespace com.entree.authenticate
 						if (password.Trim() == "")
 						{
 							ocm.logMessage("Invalid Password");
-							vs = LOGINFAILEDMSG;
+							message = LOGINFAILEDMSG;
 				
-							ocm.browserRedirect(response,ocm.Application("LoginPage") + "?msg=" + page.Server.UrlEncode(vs));
+							ocm.browserRedirect(response,ocm.Application("LoginPage") + "?msg=" + page.Server.UrlEncode(message));
 							return;
 						}
 
@@ -135,10 +135,10 @@ namespace com.entree.authenticate
 							else
 							{
 						
-								vs = LOGINFAILEDMSG;
+								message = LOGINFAILEDMSG;
 								ocm.logMessage("Invalid User name = " + username);
 
-								ocm.browserRedirect(response,ocm.Application("LoginPage") + "?msg=" + page.Server.UrlEncode(vs));
+								ocm.browserRedirect(response,ocm.Application("LoginPage") + "?msg=" + page.Server.UrlEncode(message));
 								return;
 							}
 						}
@@ -173,7 +173,7 @@ namespace com.entree.authenticate
 				if (!db.next())
 				{
 				
-					vs = LOGINFAILEDMSG;
+					message = LOGINFAILEDMSG;
 					ocm.logMessage("Invalid User name = " + username);
 				}
 				else
@@ -191,7 +191,7 @@ namespace com.entree.authenticate
 					{
 						ocm.logMessage("User suspended");
 					
-						vs = LOGINFAILEDMSG;
+						message = LOGINFAILEDMSG;
 					}
 					else
 					{
@@ -276,7 +276,7 @@ namespace com.entree.authenticate
 					
 				}
 				else
-					ocm.browserRedirect(response,ocm.Application("LoginPage") + "?msg=" + page.Server.UrlEncode(vs));
+					ocm.browserRedirect(response,ocm.Application("LoginPage") + "?msg=" + page.Server.UrlEncode(message));
 			}
 			catch(Exception oe)
 			{
@@ -338,12 +338,12 @@ namespace com.entree.authenticate
 		public void sendAPassword()		//发送动态密码
 		{
 			common ocm = new common(page);
-			string sm = strGetMobile();
+			string mobile = strGetMobile();
 			string sPwd = buildRandomLetter();
 			string sendSMSID = "";
 
-			if (new Notify().SendSMS_Mobile(sm, ocm.Application("__SystemID__"), sPwd, ref sendSMSID))
-				response.Cookies.Add(new HttpCookie(sm, sPwd));
+			if (new Notify().SendSMS_Mobile(mobile, ocm.Application("__SystemID__"), sPwd, ref sendSMSID))
+				response.Cookies.Add(new HttpCookie(mobile, sPwd));
 		}
 
 		string strGetMobile()		//取得手机号码
@@ -390,9 +390,9 @@ namespace com.entree.authenticate
 		{
 			RandomNumberGenerator r = RandomNumberGenerator.Create();
 			byte[] buffer = new byte[1];
-			char replah;   
+			char letter;   
 			
-			string kk="";   
+			string letters="";   
 			
 			for (int i=0; i<6; i++)   
 			{   
@@ -400,12 +400,12 @@ namespace com.entree.authenticate
 				{
 					r.GetBytes(buffer);
 				} while (buffer[0] >= 234);
-				replah=(char)(97 + buffer[0] % 26);   
-				kk=kk+replah;
+				letter=(char)('a' + buffer[0] % 26);   
+				letters=letters+letter;
 
 			}
 			
-			return kk;
+			return letters;
 
 
 		}
@@ -413,7 +413,7 @@ namespace com.entree.authenticate
 		 //验证动态密码正确性
 		bool checkAPassword(string sVerify)
 		{
-			string sm=strGetMobile();		//获取手机号
+			string mobile=strGetMobile();		//获取手机号
 			bool returnValue=true;
 
 			string sPwd=request.Form.Get("dtpwd").Trim();		//获取动态密码
@@ -422,7 +422,7 @@ namespace com.entree.authenticate
 			{
 				
 				
-				HttpCookie cookRePwd=request.Cookies.Get(sm);		//取得Cookie保存动态密码
+				HttpCookie cookRePwd=request.Cookies.Get(mobile);		//取得Cookie保存动态密码
 				if(cookRePwd==null)		//Cookie不存在返回
 				{
 					response.Write("<script language=javascript>alert(\"请先获取动态密码。\");</script>");
